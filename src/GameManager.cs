@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using BeltezaGames;
 using BeltezaGames.UI;
-using BeltezaGames.Advertise;
 
 public enum GameState
 {

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public enum ItemType
+{
+    Coin,
+    SpeedBoost,
+    Shield,
+}
+
+public class ItemController : MonoBehaviour
+{
+    public ItemType itemType;
+}

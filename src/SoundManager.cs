@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace BeltezaGames
+{
+    public class SoundManager : MonoBehaviour
+    {
+        public static SoundManager Instance { get; private set; }
+
+        public AudioClip background;
+        public AudioClip rewarded;
+        [SerializeField]
+        private AudioSource musicSource;
+        [SerializeField]
+        private AudioSource soundSource;
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        public void PlayMusicBackGround(AudioClip clip, bool loop)
+        {
+            musicSource.clip = clip;
+            musicSource.loop = loop;
+            musicSource.Play();
+        }
+
+        public void StopMusic()
+        {
+            musicSource.Stop();
+        }
+
+        /// <summary>A one-shot sound plays over the others; otherwise it replaces the source's clip.</summary>
+        public void PlaySound(AudioClip clip, bool oneShot, float volume)
+        {
+            if (oneShot)
+            {
+                soundSource.PlayOneShot(clip, volume);
+                return;
+            }
+            soundSource.clip = clip;
+            soundSource.Play();
+        }
+    }
+}
