@@ -260,6 +260,7 @@ public class GameManager : MonoBehaviour
 	/// <param name="delay">Delay time.</param>
 	private void StopBackgroundMusic(float delay)
 	{
+		StartCoroutine(PauseBackgroundMusic(delay));
 	}
 	IEnumerator PauseBackgroundMusic(float delay)
 	{

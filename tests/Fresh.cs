@@ -13,4 +13,15 @@ static class Fresh
         GameManager.isRestart = false;
         GameScene.Load();
     }
+
+    /// <summary>A first start, the first touch after Start, then the given seconds of play.</summary>
+    public static void Play(float seconds)
+    {
+        Load();
+        GameScene.Run(0.1f);
+        GameManager.Instance.PlayingGame();
+        GameScene.Run(seconds);
+    }
+
+    public static T[] Find<T>() where T : Component => Object.FindObjectsOfType<T>();
 }
