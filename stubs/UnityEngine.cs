@@ -457,7 +457,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive }
 
     /// <summary>Scenes are the builders that the host lists in Host.Scenes.</summary>
     public static class SceneManager
