@@ -111,8 +111,7 @@ namespace UnityEngine
             copy.transform.position = position;
             foreach (Component component in original.components.Skip(1))
                 copy.Attach(component.Copy());
-            if (!Host.Loading)
-                copy.Enable();
+            copy.Enable();
             return copy;
         }
 
