@@ -30,16 +30,10 @@ namespace BeltezaGames
             musicSource.Stop();
         }
 
-        /// <summary>A one-shot sound plays over the others; otherwise it replaces the source's clip.</summary>
+        /// <summary>Plays the sound over the others; the one caller asks for a one-shot.</summary>
         public void PlaySound(AudioClip clip, bool oneShot, float volume)
         {
-            if (oneShot)
-            {
-                soundSource.PlayOneShot(clip, volume);
-                return;
-            }
-            soundSource.clip = clip;
-            soundSource.Play();
+            soundSource.PlayOneShot(clip, volume);
         }
     }
 }

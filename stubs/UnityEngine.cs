@@ -175,13 +175,9 @@ namespace UnityEngine
             if (!Host.scene.Contains(this) || Host.Loading)
                 return;
             if (value)
-            {
                 Enable();
-                return;
-            }
-            foreach (MonoBehaviour behaviour in Behaviours)
-                behaviour.Send("OnDisable");
-            Host.routines.RemoveAll(r => r.owner == this);
+            else
+                Host.routines.RemoveAll(r => r.owner == this);
         }
     }
 
@@ -302,7 +298,7 @@ namespace UnityEngine
     public class Camera : Component
     {
         public Color backgroundColor;
-        public float orthographicSize = 5f;
+        const float orthographicSize = 5f;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault();
 
