@@ -17,7 +17,7 @@ public class DataController
     {
         if (!PlayerPrefs.HasKey(TS_Level_PPK))
         {
-            PlayerPrefs.GetInt(TS_Level_PPK, 1);
+            PlayerPrefs.SetInt(TS_Level_PPK, 1);
             return 1;
         }
         return PlayerPrefs.GetInt(TS_Level_PPK);

@@ -184,7 +184,11 @@ public class GameManager : MonoBehaviour
         StartCoroutine(SpamMissiles());
         StartCoroutine(SpamItems());
         StartCoroutine(CountScore());
-        StartCoroutine(LerpBackgroundColor());
+        // The colour lerp runs on through Revive, so a continued game keeps the one it has.
+        if (!IsRevived)
+        {
+            StartCoroutine(LerpBackgroundColor());
+        }
 		StartCoroutine(CreateClouds());
     }
 
@@ -626,8 +630,8 @@ public class GameManager : MonoBehaviour
 
     public void SetContinueGame()
     {
-        // Set before PlayingGame, because the spawner coroutines exited when the state left
-        // Playing and must be started again.
+        // Set before PlayingGame, which then keeps the running colour lerp; the spawner coroutines
+        // exited when the state left Playing and must be started again.
         IsRevived = true;
         PlayingGame();
     }

@@ -24,6 +24,7 @@ public class ExtrasTests
     {
         PlayerPrefs.DeleteAll();
         Assert.Equal((1, 1), (DataController.Get_ST_Level(), DataController.Get_TS_Level()));
+        Assert.True(PlayerPrefs.HasKey("ST_LEVEL_KEY") && PlayerPrefs.HasKey("TS_LEVEL_KEY"));
         Assert.Equal(6.5f, DataController.GetShieldTime(), 3);
         Assert.Equal(150f + 350f / 30f, DataController.GetTurningSpeed(), 3);
         DataController.Increase_ST_Level(29);

@@ -95,7 +95,9 @@ public class RoundTests
         Assert.Equal(score, ScoreManager.Instance.Score);
         Assert.Empty(Find<MissileController>());
 
+        Color sky = Camera.main.backgroundColor;
         GameManager.Instance.SetContinueGame();
+        Assert.Equal(sky, Camera.main.backgroundColor);
         Assert.True(GameManager.Instance.IsRevived);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
         GameScene.Run(3f);
