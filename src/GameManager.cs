@@ -181,8 +181,8 @@ public class GameManager : MonoBehaviour
         // them and calling this again starts them anew.
         GameState = GameState.Playing;
         gameState = GameState.Playing;
-        StartCoroutine(SpamMissiles());
-        StartCoroutine(SpamItems());
+        StartCoroutine(SpawnMissiles());
+        StartCoroutine(SpawnItems());
         StartCoroutine(CountScore());
         // The colour lerp runs on through Revive, so a continued game keeps the one it has.
         if (!IsRevived)
@@ -214,16 +214,16 @@ public class GameManager : MonoBehaviour
 		GameManager.isRestart = true;
     }
 
-    public void LoadScene(string sceneName, float delay, bool isAdiitive = false)
+    public void LoadScene(string sceneName, float delay, bool isAdditive = false)
     {
-        StartCoroutine(LoadingScene(sceneName, delay, isAdiitive));
+        StartCoroutine(LoadingScene(sceneName, delay, isAdditive));
     }
 
-    IEnumerator LoadingScene(string sceneName, float delay, bool isAdiitive)
+    IEnumerator LoadingScene(string sceneName, float delay, bool isAdditive)
     {
         yield return new WaitForSeconds(delay);
         
-        if(isAdiitive) 
+        if(isAdditive) 
         {
              // Start an asynchronous operation to load the scene additively.
                 AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
@@ -276,7 +276,7 @@ public class GameManager : MonoBehaviour
 	}
 
     #region IEnumarator
-    private IEnumerator SpamMissiles()
+    private IEnumerator SpawnMissiles()
     {
 		while(gameState == GameState.Playing)
 		{
@@ -295,7 +295,7 @@ public class GameManager : MonoBehaviour
 				if(missileLevel>missiles.Length) {
 					missileLevel=missiles.Length;
 				}
-				GameObject newMissile = GetMisile(UnityEngine.Random.Range(0,missileLevel));
+				GameObject newMissile = GetMissile(UnityEngine.Random.Range(0,missileLevel));
 				newMissile.transform.position = pos;
 			}
 		}
@@ -316,7 +316,7 @@ public class GameManager : MonoBehaviour
 		return list;
 	}
     
-    private IEnumerator SpamItems()
+    private IEnumerator SpawnItems()
     {
 		UnityEngine.Random.InitState(DateTime.Now.Millisecond);
     	while(gameState == GameState.Playing)
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour
 	}
 
     # region Get gameobject
-    private GameObject GetMisile(int difficultyIndex)
+    private GameObject GetMissile(int difficultyIndex)
     {
 		foreach (MissileController missile in listMissilesControl)
 		{
