@@ -283,8 +283,8 @@ public class GameManager : MonoBehaviour
 			yield return new WaitForSeconds(UnityEngine.Random.Range(minSpamMissileDelay, maxSpamMissileDelay));
 			// FindObjectsOfType returns only active objects by default, so pooled inactive
 			// missiles do not count toward maxActiveMissile.
-			MissileController[] miss = FindObjectsOfType<MissileController>();
-            if(miss.Length < maxActiveMissile)
+			MissileController[] activeMissiles = FindObjectsOfType<MissileController>();
+            if(activeMissiles.Length < maxActiveMissile)
 			{
 				List<Vector2> listPos = ListPosition();
 				Vector2 pos = listPos[UnityEngine.Random.Range(0, listPos.Count)];
@@ -501,18 +501,18 @@ public class GameManager : MonoBehaviour
 
 	private GameObject GetMissileExplosion()
     {
-		foreach (GameObject missile in listMissileExplosion)
+		foreach (GameObject explosion in listMissileExplosion)
 		{
 			// The first check skips entries whose objects were destroyed.
-			if(missile && !missile.activeInHierarchy)
+			if(explosion && !explosion.activeInHierarchy)
 			{
-				missile.SetActive(true);
-				return missile;
+				explosion.SetActive(true);
+				return explosion;
 			}
 		}
-		GameObject newMissile = Instantiate(missileExplosionPrefab, Vector2.zero, Quaternion.identity);
-		listMissileExplosion.Add(newMissile);
-		return newMissile;
+		GameObject newExplosion = Instantiate(missileExplosionPrefab, Vector2.zero, Quaternion.identity);
+		listMissileExplosion.Add(newExplosion);
+		return newExplosion;
     }
 
 	private GameObject GetCoin()
@@ -606,9 +606,9 @@ public class GameManager : MonoBehaviour
     /// <param name="pos">Position.</param>
     public void PlayMissileExplosion(Vector2 pos)
     {
-        GameObject expositon = GetMissileExplosion();
-        expositon.transform.position = pos;
-        expositon.GetComponent<ParticleController>().StartExposion();
+        GameObject explosion = GetMissileExplosion();
+        explosion.transform.position = pos;
+        explosion.GetComponent<ParticleController>().StartExposion();
     }
     #endregion
 
