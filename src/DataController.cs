@@ -44,7 +44,7 @@ public class DataController
         // The step is (500 - 150) / 30 ≈ 11.67, so level 30 reaches about 500 and higher levels go
         // past it.
         float IncreaseSpeedBy = (maxTurningSpeed - originalTurningSpeed) / Max_TS_Level;
-        float turningSpeed = originalTurningSpeed;;
+        float turningSpeed = originalTurningSpeed;
         for (int i = 0; i < TurningSpeedLvl; i++)
         {
             turningSpeed += IncreaseSpeedBy;

@@ -308,10 +308,10 @@ public class GameManager : MonoBehaviour
 	{
 		List<Vector2> list = new List<Vector2>
 		{
-			(Vector2)Camera.main.ViewportToWorldPoint(new Vector2(-0.1f,-0.1f)),
-			(Vector2)Camera.main.ViewportToWorldPoint(new Vector2(-0.1f,1.1f)),
-			(Vector2)Camera.main.ViewportToWorldPoint(new Vector2(1.1f,-0.1f)),
-			(Vector2)Camera.main.ViewportToWorldPoint(new Vector2(1.1f,1.1f)),
+			Camera.main.ViewportToWorldPoint(new Vector2(-0.1f,-0.1f)),
+			Camera.main.ViewportToWorldPoint(new Vector2(-0.1f,1.1f)),
+			Camera.main.ViewportToWorldPoint(new Vector2(1.1f,-0.1f)),
+			Camera.main.ViewportToWorldPoint(new Vector2(1.1f,1.1f)),
 		};
 		return list;
 	}
