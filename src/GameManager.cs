@@ -127,7 +127,6 @@ public class GameManager : MonoBehaviour
 
 	
 
-#region Recheck
 	private void OnDestroy() {
 		// Clears the singleton only if it still points here, so destroying a replaced instance
 		// leaves the new one registered.
@@ -136,7 +135,6 @@ public class GameManager : MonoBehaviour
 			Instance = null;
 		}
 	}
-#endregion
     
     private void Start()
     {
