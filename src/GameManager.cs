@@ -151,7 +151,6 @@ public class GameManager : MonoBehaviour
     public void PrepareGame()
     {
         GameState = GameState.Prepare;
-        gameState = GameState.Prepare;
 		IsRevived = false;
 		
 		// Clouds already placed in the scene join the pool, so they count toward maxActiveClouds
@@ -178,7 +177,6 @@ public class GameManager : MonoBehaviour
         // Each spawner coroutine loops only while the state is Playing, so leaving Playing stops
         // them and calling this again starts them anew.
         GameState = GameState.Playing;
-        gameState = GameState.Playing;
         StartCoroutine(SpawnMissiles());
         StartCoroutine(SpawnItems());
         StartCoroutine(CountScore());
@@ -196,7 +194,6 @@ public class GameManager : MonoBehaviour
     public void Revive()
     {
         GameState = GameState.Revive;
-        gameState = GameState.Revive;
 		StopBackgroundMusic(0.5f);
     }
 
@@ -207,7 +204,6 @@ public class GameManager : MonoBehaviour
     public void GameOver()
     {
         GameState = GameState.GameOver;
-        gameState = GameState.GameOver;
 		StopBackgroundMusic(0.5f);
 		GameManager.isRestart = true;
     }
